@@ -37,7 +37,7 @@ public class Collectable : MonoBehaviour {
 
 	public virtual void StateUpdate(CollectableState state) {
 		// While paused, nothing moves.
-		if (GameplayManager.Instance.state == GameplayManager.GameState.PAUSED) { return; }
+		if (GameplayManager.Instance.state == GameplayManager.State.Paused) { return; }
 
 		float deltaTime = GameplayManager.Instance.deltaTime;
 

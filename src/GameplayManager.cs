@@ -390,7 +390,7 @@ public class GameplayManager :MonoBehaviour {
             currentPlanet.GetComponent<Planet>().spawnPointDist = defaultSettings.spawnPointDist;
 
             // Battery count grows by one every third planet: planets 0-2 give 2, 3-5 give 3.
-            defaultSettings.numBatteries = (currentPlanetNum / 3) + 2;
+            defaultSettings.numBatteries = ((currentPlanetNum + 1) / 3) + 2;
             defaultSettings.radius += 1;
 
             currentPlanet.GetComponent<Planet>().seed = Random.Range(0, int.MaxValue);

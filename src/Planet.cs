@@ -48,7 +48,7 @@ public class Planet : MonoBehaviour {
 	void Update () {
 
 		//scroll ground material compared to player speed
-		if (GameplayManager.Instance.getState () == GameplayManager.playState.waiting) {
+		if (GameplayManager.Instance.getState () == GameplayManager.State.Paused) {
 			return;
 		}
 

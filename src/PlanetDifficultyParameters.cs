@@ -1,0 +1,6 @@
+public struct PlanetDifficultyParameters
+{
+	public float radius;
+	public float spawnPointDist;
+	public int numBatteries;
+}

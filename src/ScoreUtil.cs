@@ -1,0 +1,6 @@
+using UnityEngine.UI;
+
+public class ScoreUtil
+{
+	public static Text batteriesText;
+}
