@@ -173,7 +173,8 @@ public static class Scenes
 		near.speed = 0.2f;
 		near.numObjects = 6;
 		near.maxHeight = 0.5f;
-		near.objectPrefabs = new List<GameObject> { Sprite("hill", prefabs, 3f, 1.5f, typeof(HueController)) };
+		GameObject hill = Sprite("hill", prefabs, 3f, 1.5f, typeof(HueController));
+		near.objectPrefabs = new List<GameObject> { hill };
 		ParallaxLayer far = Make("sky", prefabs, typeof(ParallaxLayer)).GetComponent<ParallaxLayer>();
 		far.speed = 0.1f;
 		far.numObjects = 4;
@@ -181,6 +182,7 @@ public static class Scenes
 		far.maxHeight = 6f;
 		GameObject pillow = Sprite("pillow", prefabs, 2f, 1f, typeof(HueController));
 		pillow.GetComponent<HueController>().groupId = 1;
+		hill.GetComponent<SpriteRenderer>().color = pillow.GetComponent<SpriteRenderer>().color = new Color(0.8f, 0.4f, 0.4f);
 		far.objectPrefabs = new List<GameObject> { pillow, Sprite("far planet", prefabs, 1f, 1f, typeof(PlanetBkgHSVController)) };
 		planet.parallaxLayers = new List<GameObject> { near.gameObject, far.gameObject };
 
