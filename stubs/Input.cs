@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum KeyCode { A, C, Y, Space, Escape, LeftArrow, RightArrow }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary }
 
 	public struct Touch
 	{
