@@ -1,5 +1,4 @@
 using UnityEngine;
-using Runner;
 
 /// <summary>
 /// The cat walks inside a free range about the top of its planet. Pushing at the edge of that range

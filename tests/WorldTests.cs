@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,7 @@ public class WorldTests : GameTest
 	{
 		GameObject background = GameObject.Find("background");
 		Assert.Equal(new Vector3(10f * 1080 / 1920 / 5.12f, 10f / 5.12f, 1f), background.transform.localScale);
+		HashSet<int> pillowHues = new HashSet<int>();
 		for (int i = 0; i < 5; i++)
 		{
 			Run("key Y");
@@ -30,7 +32,11 @@ public class WorldTests : GameTest
 			{
 				float h = Hue(hue.GetComponent<SpriteRenderer>().color);
 				if (hue.groupId == 0) Assert.Equal(bottom, h, 0);
-				else Assert.True(Mathf.Abs(h - bottom) >= 39.9f);
+				else
+				{
+					Assert.True(Mathf.Abs(h - bottom) >= 39.9f);
+					pillowHues.Add((int)h);
+				}
 			}
 			foreach (PlanetBkgHSVController planet in GameObject.Find("parallaxContainer").GetComponentsInChildren<PlanetBkgHSVController>())
 			{
@@ -40,6 +46,7 @@ public class WorldTests : GameTest
 				Assert.InRange(v, 150f / 255 - 0.001f, 1.001f);
 			}
 		}
+		Assert.True(pillowHues.Count > 1);
 	}
 
 	[Fact]
