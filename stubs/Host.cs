@@ -77,7 +77,7 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour b in behaviours)
 				if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, "Update");
-			foreach (Animation a in objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animation>()).ToList())
+			foreach (Animation a in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Animation>()).ToList())
 				if (a.isActiveAndEnabled) a.Step(deltaTime);
 			foreach (MonoBehaviour b in behaviours)
 				if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, "LateUpdate");
