@@ -13,7 +13,7 @@ public class ObstaclioController : MonoBehaviour
 
     public void PlayDeath()
     {
-        gameObject.SetActive(false);
+        GetComponent<ObstacleController>().ReturnToPool();
         death = PoolManager.GetPool(deathPrefab).GetObject();
         death.transform.position = transform.position;
         death.transform.rotation = Quaternion.Euler(0, 0, 0);

@@ -112,8 +112,11 @@ public class PlayTests : GameTest
 		for (int i = 0; i < 300 && obstacles[0].gameObject.activeSelf; i++) Program.Frames(1);
 		DeathController burst = Planet.transform.Find("planetObjects").GetComponentInChildren<DeathController>();
 		Assert.Equal(obstacles[0].transform.position, burst.transform.position);
+		Assert.False(obstacles[0].target.activeInHierarchy);
 		Seconds(0.6f);
 		Assert.False(burst.gameObject.activeSelf);
+		ObjectPool pool = PoolManager.GetPool(PlanetRule.obstaclePrefab);
+		Assert.Contains(obstacles[0].gameObject, Enumerable.Range(0, 20).Select(i => pool.GetObject()).ToArray());
 	}
 
 	[Fact]

@@ -52,9 +52,9 @@ public class WorldTests : GameTest
 	[Fact]
 	public void PoolsHandOutTakeBackAndClear()
 	{
-		GameObject prefab = PlanetRule.obstaclePrefab;
+		GameObject prefab = PlanetRule.shadowPrefab;
 		Assert.Same(PoolManager.GetPool(prefab), PoolManager.GetPool(prefab));
-		Assert.NotSame(PoolManager.GetPool(prefab), PoolManager.GetPool(PlanetRule.shadowPrefab));
+		Assert.NotSame(PoolManager.GetPool(prefab), PoolManager.GetPool(PlanetRule.obstaclePrefab));
 
 		ObjectPool pool = new ObjectPool(0, prefab);
 		GameObject a = pool.GetObject();
