@@ -77,12 +77,12 @@ public class PlayerController : MonoBehaviour
             battery.parent = null;
             Destroy(battery.gameObject);
             collected++;
-            ScoreUtil.batteriesText.text = collected + "/" + planet.numBatteries;
             if (batteries.childCount == 0)
             {
                 planet.ActivateTeleporter();
             }
         }
+        ScoreUtil.batteriesText.text = collected + "/" + planet.numBatteries;
 
         foreach (CollectableController coin in currentPlanet.GetComponentsInChildren<CollectableController>())
         {

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
@@ -45,6 +46,7 @@ public class StateGame : IState
 
 	public void Exit ()
 	{
+		AnimationUtil.Hide (pause);
 	}
 
 	public void OnGlobalClick (string msg)
@@ -76,12 +78,13 @@ public class StateGame : IState
 		}
 	}
 
-	// Pays each completed mission's reward once when there are missions to show, then shows them.
+	// Pays each completed mission's reward once, whatever its level, when there are missions to show,
+	// then shows them.
 	public void ShowMissions ()
 	{
 		GameplayManager gm = GameplayManager.Instance;
 		if (gm.missionsToShow) {
-			foreach (Mission m in MissionManager.Instance.getCurrentLevel ().missionList) {
+			foreach (Mission m in MissionManager.Instance.levels.SelectMany (l => l.missionList)) {
 				if (m.completed && m.reward > 0) {
 					Game.UniqueInstance.GameSettings.AddCoins (m.reward);
 					m.reward = 0;

@@ -134,5 +134,9 @@ public class FlowTests : GameTest
 		Seconds(3.1f);
 		Assert.Equal(13, Planet.radius);
 		Assert.Equal(GameplayManager.State.Running, Gm.getState());
+
+		Run("click Pause", "wait 10", "click Back", "wait 10", "click Play", "wait 10");
+		Assert.Equal(GameplayManager.State.Running, Gm.getState());
+		Assert.False(Ui("Pause").gameObject.activeSelf);
 	}
 }

@@ -75,6 +75,7 @@ public class MissionTests : GameTest
 		Settings.CoinsLifetime = 20;
 		NoObstacles();
 		Teleport();
+		Assert.Equal(coins + 20, Settings.Coins);
 		Assert.Equal(1, Settings.PlayerLevel);
 		Assert.Equal(0, Settings.CoinsLifetime);
 		Assert.Equal("Challenge 2", Text("Missions/Level"));

@@ -193,6 +193,7 @@ public class PlayTests : GameTest
 	public void BatteriesOpenTheTeleporterThatLeadsToTheNextPlanet()
 	{
 		Play();
+		Assert.Equal("0/2", Text("Batteries"));
 		NoObstacles();
 		Transform teleporter = Planet.transform.Find("planetObjects/teleporter");
 		Transform arrow = GameObject.Find("arrow").transform;
