@@ -14,12 +14,11 @@ public class AnimationUtil
 
 	/// <summary>
 	/// Slides go to local (0, Screen.height, 0), then sends eventMessage to OnClick and passes go
-	/// to Disable. The curves start from world position but animate localPosition, so the two must
-	/// agree for the slide to begin in place.
+	/// to Disable. The curves start from the local position, so the slide begins in place.
 	/// </summary>
 	public static void Hide (GameObject go, string eventMessage = "Parametric Function Finished")
 	{
-		Vector3 curPos = go.transform.position;
+		Vector3 curPos = go.transform.localPosition;
 		Vector3 targetPos = new Vector3 (0, Screen.height, 0);
 		float clipLengths = animLength;
 		AnimationCurve curveX = null;
@@ -71,7 +70,7 @@ public class AnimationUtil
 	public static void Show (GameObject go, string eventMessage = "Parametric Function Finished")
 	{
 		go.SetActive (true);
-		Vector3 curPos = go.transform.position;
+		Vector3 curPos = go.transform.localPosition;
 		Vector3 targetPos = Vector3.zero;
 		float clipLengths = animLength;
 		AnimationCurve curveX = null;

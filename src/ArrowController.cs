@@ -38,7 +38,7 @@ public class ArrowController: MonoBehaviour {
 
         Vector3 arrowViewSize = (0.5f * arrowWorldSize) / Camera.main.orthographicSize;
        
-        arrowViewSize.y *= Camera.main.aspect;
+        arrowViewSize.x /= Camera.main.aspect;
 
         Vector3 arrowScreenSize = new Vector3(arrowViewSize.x * Camera.main.pixelWidth, arrowViewSize.y * Camera.main.pixelHeight, 0) * 0.5f;
         arrowSizeX = arrowScreenSize.x * 2;

@@ -167,7 +167,7 @@ public class GameplayManager :MonoBehaviour {
 	public float GetPlayerX() {
         if(player != null)
         {
-            Vector2 targetpos = Camera.main.WorldToScreenPoint(player.transform.parent.transform.position);
+            Vector2 targetpos = Camera.main.WorldToScreenPoint(playerController.transform.position);
             return targetpos.x;
         }
         return 0f;
@@ -377,8 +377,8 @@ public class GameplayManager :MonoBehaviour {
     /// more unit of radius.
     /// </summary>
     void CreatePlanetAndPlayer() {
-        Destroy(currentPlanet);
-        // With no prefabs the planet already in the scene is used and no settings are changed.
+        // With no prefabs the planet in the scene is kept and used, and no settings are changed.
+        if(planetPrefabs.Count > 0) Destroy(currentPlanet);
         if(planetPrefabs.Count == 0) {
             currentPlanet = root.GetComponentInChildren<Planet>().gameObject;
         } else {

@@ -40,9 +40,9 @@ public class InputManager : MonoBehaviour {
 				    (Input.GetTouch(i).phase == TouchPhase.Moved) ||
 				    (Input.GetTouch(i).phase == TouchPhase.Stationary))
                 {
-                    // Touches in the upper area, measured against half the screen width, are
-                    // ignored; the decision reads only the first touch, whichever touch matched.
-                    if (Input.GetTouch(0).position.y > Screen.width / 2.0f)
+                    // Touches in the upper half of the screen are ignored; the decision reads only
+                    // the first touch, whichever touch matched.
+                    if (Input.GetTouch(0).position.y > Screen.height / 2.0f)
                         return;
                     if (Input.GetTouch(0).position.x < Screen.width / 2.0f) {
                         gameObject.SendMessage("SetMoveDir", GameplayManager.MoveDir.Left);
@@ -81,7 +81,7 @@ public class InputManager : MonoBehaviour {
                 // With moveEpsilon zero any horizontal difference counts.
                 if (Mathf.Abs((lastPos.x - Input.mousePosition.x)) > moveEpsilon)
                 {
-                    if (Input.mousePosition.y > Screen.width / 2.0f)
+                    if (Input.mousePosition.y > Screen.height / 2.0f)
                         return;
                     if (lastPos.x < Input.mousePosition.x)
                     {

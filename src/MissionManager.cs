@@ -200,9 +200,10 @@ public class MissionManager
         string filePath = Application.persistentDataPath + missionsFileName;
         if (File.Exists(filePath))
         {
-            FileStream file = File.Open(filePath, FileMode.Open);
-            levels = (List<Level>)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(filePath, FileMode.Open))
+            {
+                levels = (List<Level>)bf.Deserialize(file);
+            }
         }
         else
         {

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 
 public class PoolManager
 {
-    static Dictionary<string, ObjectPool> pools = new Dictionary<string, ObjectPool>();
+    static Dictionary<GameObject, ObjectPool> pools = new Dictionary<GameObject, ObjectPool>();
 
     public static ObjectPool GetPool(GameObject obj)
     {
-        string key = obj.ToString();
+        GameObject key = obj;
         if (!pools.ContainsKey(key))
         {
             ObjectPool pool = new ObjectPool(20, obj);

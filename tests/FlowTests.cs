@@ -87,17 +87,22 @@ public class FlowTests : GameTest
 	[Fact]
 	public void SlidesSendTheirEventsToTheState()
 	{
+		// A screen-space canvas sits at the centre of the screen; slides move in its own space.
+		GameObject.Find("Canvas").transform.position = new Vector3(540, 960, 0);
 		GameObject death = Ui("Death").gameObject;
 		AnimationUtil.Show(death, "Play");
 		Assert.True(death.activeSelf);
 		Seconds(0.1f);
 		Assert.InRange(death.transform.localPosition.y, 1f, 1919f);
+		Assert.Equal(0f, death.transform.localPosition.x);
 		Seconds(0.15f);
 		Assert.Equal(0f, death.transform.localPosition.y);
 		Assert.IsType<StateGame>(State);
 
 		AnimationUtil.Hide(death);
-		Seconds(0.25f);
+		Seconds(0.1f);
+		Assert.Equal(0f, death.transform.localPosition.x);
+		Seconds(0.15f);
 		Assert.False(death.activeSelf);
 		Assert.Equal(1920f, death.transform.localPosition.y);
 

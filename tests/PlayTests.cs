@@ -46,7 +46,7 @@ public class PlayTests : GameTest
 		Host.Touch(new Vector2(100, 1000), true);
 		Program.Frames(1);
 		Assert.Equal(GameplayManager.MoveDir.Right, Gm.moveDir);
-		Host.Touch(new Vector2(100, 100), true);
+		Host.Touch(new Vector2(100, 700), true);
 		Program.Frames(1);
 		Assert.Equal(GameplayManager.MoveDir.Left, Gm.moveDir);
 		Host.Touch(new Vector2(0, 0), false);
@@ -59,6 +59,12 @@ public class PlayTests : GameTest
 		Program.Frames(1);
 		Assert.Equal(GameplayManager.MoveDir.Left, Gm.moveDir);
 		Host.Mouse(new Vector2(800, 100), false);
+		// A press compares against the cat, here walked right of the middle.
+		Run("hold RightArrow 30");
+		Host.Mouse(new Vector2(700, 700), true);
+		Program.Frames(1);
+		Assert.Equal(GameplayManager.MoveDir.Left, Gm.moveDir);
+		Host.Mouse(new Vector2(700, 700), false);
 
 		Gm.GetComponent<InputManager>().inputScheme = InputManager.InputScheme.TapToSwitchDirection;
 		Run("key A");
@@ -94,6 +100,10 @@ public class PlayTests : GameTest
 			counts[i] = Planet.transform.Find("planetObjects/batteries").childCount;
 		}
 		Assert.Equal(new[] { 0, 2, 2, 3, 3 }, counts);
+		// With no prefabs the planet stays and is used again.
+		Gm.planetPrefabs.Clear();
+		Teleport();
+		Assert.Equal(16, Planet.radius);
 	}
 
 	[Fact]
