@@ -378,10 +378,10 @@ public class GameplayManager :MonoBehaviour {
     /// </summary>
     void CreatePlanetAndPlayer() {
         // With no prefabs the planet in the scene is kept and used, and no settings are changed.
-        if(planetPrefabs.Count > 0) Destroy(currentPlanet);
         if(planetPrefabs.Count == 0) {
             currentPlanet = root.GetComponentInChildren<Planet>().gameObject;
         } else {
+            Destroy(currentPlanet);
             // Prefabs cycle in order, e.g. with 3 prefabs the fourth planet reuses the first.
             currentPlanet = Instantiate(planetPrefabs[(currentPlanetIndex++) % planetPrefabs.Count]);
 
