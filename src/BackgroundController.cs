@@ -165,7 +165,7 @@ public class BackgroundController : MonoBehaviour {
 
         float worldScreenHeight = Camera.main.orthographicSize * 2.0f;
         // e.g. orthographicSize 5 gives 10 units high, and at 1920x1080 about 17.78 units wide.
-        float worldScreenWidth = (float) worldScreenHeight / Screen.height * Screen.width;
+        float worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
 
         Vector3 newScale = new Vector3(worldScreenWidth / width, worldScreenHeight / height, 1f);
         transform.localScale = newScale;

@@ -51,7 +51,7 @@ public class ParallaxLayer : MonoBehaviour
         float x, y;
         for (int i = 0; i < numObjects; i++)
         {
-            GameObject clone = (GameObject)Instantiate(objectPrefabs[Random.Range(0, objectPrefabs.Count)]);
+            GameObject clone = Instantiate(objectPrefabs[Random.Range(0, objectPrefabs.Count)]);
 
             float h = Random.Range(minHeight, maxHeight);
             x = Mathf.Sin(angle * Mathf.Deg2Rad) * (radius + h);

@@ -182,7 +182,7 @@ public class Planet : MonoBehaviour {
 		planetObjects.transform.localPosition = Vector3.zero;
 		
 		//creation
-		planetGlow = Instantiate (planetGlowPrefab) as GameObject;
+		planetGlow = Instantiate (planetGlowPrefab);
 		planetGlow.name = "planet_glow";
 		planetGlow.transform.parent = planetObjects.transform;
 		planetGlow.transform.position = Vector3.zero;
@@ -212,7 +212,7 @@ public class Planet : MonoBehaviour {
 		
 		//add the layers
 		for (int i = 0; i < parallaxLayers.Count; i++) {
-			pLayer = Instantiate(parallaxLayers [i]) as GameObject;
+			pLayer = Instantiate(parallaxLayers [i]);
 			pLayer.transform.parent = parallaxContainer.transform;
 			pLayer.transform.localPosition = Vector3.zero;
 			pLayer.GetComponent<ParallaxLayer> ().Generate (radius);			
@@ -238,7 +238,7 @@ public class Planet : MonoBehaviour {
 
 		//add spawnrules
 		for (int i = 0; i < spawnRulesPrefabs.Count; i++) {
-			GameObject curSpawnRule = Instantiate(spawnRulesPrefabs [i]) as GameObject;
+			GameObject curSpawnRule = Instantiate(spawnRulesPrefabs [i]);
 			curSpawnRule.transform.parent = spawnRules.transform;
 		}
 
@@ -300,7 +300,7 @@ public class Planet : MonoBehaviour {
 			DestroyImmediate (transform.FindChild ("teleporter").gameObject);
 		}
         
-		GameObject newTeleporter = Instantiate (teleporterPrefab) as GameObject;
+		GameObject newTeleporter = Instantiate (teleporterPrefab);
 
 		//add teleporter to GameObject container
 		teleporter = new GameObject ("teleporter");
@@ -354,7 +354,7 @@ public class Planet : MonoBehaviour {
                 curAngle = Random.Range(25f, 90f);
             }
             
-            GameObject newBattery = Instantiate (batteryPrefab) as GameObject;
+            GameObject newBattery = Instantiate (batteryPrefab);
             
             //compute position
             float x = Mathf.Sin (Mathf.Deg2Rad * curAngle) * (radius + newBattery.GetComponentInChildren<Renderer> ().bounds.size.y/2f);

@@ -329,8 +329,8 @@ namespace Runner
 			case JSONObject.Type.OBJECT:
 				for(int i = 0; i < obj.list.Count; i++)
 				{
-					string k = (string)obj.keys[i];
-					JSONObject j = (JSONObject)obj.list[i];
+					string k = obj.keys[i];
+					JSONObject j = obj.list[i];
 					switch(k)
 					{
 						case "FBConnected":
@@ -342,8 +342,7 @@ namespace Runner
 							break;
 
 						case "Coins":
-							// Integer fields read j.i; the cast widens it to long.
-							_coins = (long)j.i;
+							_coins = j.i;
 							break;
 
 							// hd
@@ -356,60 +355,60 @@ namespace Runner
 							break;
 
 						case "NumberOfPlays":
-							_numOfPlays = (long)j.i;
+							_numOfPlays = j.i;
 							break;
 
 						case "CardboardLevel":
-							powerupLevel[PowerupType.CardboardBox] = (long)j.i;
+							powerupLevel[PowerupType.CardboardBox] = j.i;
 							break;
 						case "CatnipLevel":
-							powerupLevel[PowerupType.CatNip] = (long)j.i;
+							powerupLevel[PowerupType.CatNip] = j.i;
 							break;
 						case "CatDefenseSystemLevel":
-							powerupLevel[PowerupType.CatDefenseSystem] = (long)j.i;
+							powerupLevel[PowerupType.CatDefenseSystem] = j.i;
 							break;
 						case "MagnetLevel":
-							powerupLevel[PowerupType.Magnet] = (long)j.i;
+							powerupLevel[PowerupType.Magnet] = j.i;
 							break;
 
 						case "PlayerLevel":
-							playerLevel = (long)j.i;
+							playerLevel = j.i;
 							break;
 
 						case "CoinsLifetime":
-							_coinsLifetime = (long)j.i;
+							_coinsLifetime = j.i;
 							break;
 							
 						case "TeleportersPassed":
-							_teleportersPassed = (long)j.i;
+							_teleportersPassed = j.i;
 							break;
 							
 						case "StarsCollected":
-							_starsCollected = (long)j.i;
+							_starsCollected = j.i;
 							break;
 
 						case "UsedMagnet":
-							usedMagnet = (long)j.i;
+							usedMagnet = j.i;
 							break;
 							
 						case "UsedCatnip":
-							usedCatnip = (long)j.i;
+							usedCatnip = j.i;
 							break;
 							
 						case "UsedCardboard":
-							usedCardboardBox = (long)j.i;
+							usedCardboardBox = j.i;
 							break;
 							
 						case "UsedCatDefense":
-							usedCatDefense = (long)j.i;
+							usedCatDefense = j.i;
 							break;
 
 						case "UsedRevive":
-							usedRevive = (long)j.i;
+							usedRevive = j.i;
 							break;
 							
 						case "BestScore":
-							bestScore = (long)j.i;
+							bestScore = j.i;
 							break;
 
 						case "ShowedRateMe":
