@@ -20,15 +20,14 @@ public class AnimationUtil
 	{
 		Vector3 curPos = go.transform.localPosition;
 		Vector3 targetPos = new Vector3 (0, Screen.height, 0);
-		float clipLengths = animLength;
 		AnimationCurve curveX = null;
 		AnimationCurve curveY = null;
 		AnimationCurve curveZ = null;
 		AnimationClip _animationClip = null;
 		// Anfang
-		curveX = AnimationCurve.EaseInOut (0f, curPos.x, clipLengths, targetPos.x);
-		curveY = AnimationCurve.EaseInOut (0f, curPos.y, clipLengths, targetPos.y);
-		curveZ = AnimationCurve.EaseInOut (0f, curPos.z, clipLengths, targetPos.z);
+		curveX = AnimationCurve.EaseInOut (0f, curPos.x, animLength, targetPos.x);
+		curveY = AnimationCurve.EaseInOut (0f, curPos.y, animLength, targetPos.y);
+		curveZ = AnimationCurve.EaseInOut (0f, curPos.z, animLength, targetPos.z);
 		_animationClip = new AnimationClip ();
 		_animationClip.legacy = true;
 		_animationClip.SetCurve (string.Empty, typeof(Transform), "localPosition.x", curveX);
@@ -38,13 +37,13 @@ public class AnimationUtil
 		AnimationEvent eventAnimEnd = new AnimationEvent ();
 		// Fires 0.01 s before the end so OnClick runs before the Disable event deactivates the
 		// object at the clip end.
-		eventAnimEnd.time = clipLengths - 0.01f;
+		eventAnimEnd.time = animLength - 0.01f;
 		eventAnimEnd.stringParameter = eventMessage;
 		eventAnimEnd.functionName = "OnClick";
 		_animationClip.AddEvent (eventAnimEnd);
 
 		AnimationEvent eventAnimDisableGUI = new AnimationEvent ();
-		eventAnimDisableGUI.time = clipLengths;
+		eventAnimDisableGUI.time = animLength;
 		eventAnimDisableGUI.objectReferenceParameter = go;
 		eventAnimDisableGUI.functionName = "Disable";
 		_animationClip.AddEvent (eventAnimDisableGUI);
@@ -72,15 +71,14 @@ public class AnimationUtil
 		go.SetActive (true);
 		Vector3 curPos = go.transform.localPosition;
 		Vector3 targetPos = Vector3.zero;
-		float clipLengths = animLength;
 		AnimationCurve curveX = null;
 		AnimationCurve curveY = null;
 		AnimationCurve curveZ = null;
 		AnimationClip _animationClip = null;
 		// Anfang
-		curveX = AnimationCurve.EaseInOut (0f, curPos.x, clipLengths, targetPos.x);
-		curveY = AnimationCurve.EaseInOut (0f, curPos.y, clipLengths, targetPos.y);
-		curveZ = AnimationCurve.EaseInOut (0f, curPos.z, clipLengths, targetPos.z);
+		curveX = AnimationCurve.EaseInOut (0f, curPos.x, animLength, targetPos.x);
+		curveY = AnimationCurve.EaseInOut (0f, curPos.y, animLength, targetPos.y);
+		curveZ = AnimationCurve.EaseInOut (0f, curPos.z, animLength, targetPos.z);
 		_animationClip = new AnimationClip ();
 		_animationClip.legacy = true;
 		_animationClip.SetCurve (string.Empty, typeof(Transform), "localPosition.x", curveX);
@@ -88,7 +86,7 @@ public class AnimationUtil
 		_animationClip.SetCurve (string.Empty, typeof(Transform), "localPosition.z", curveZ);
 		
 		AnimationEvent eventAnimEnd = new AnimationEvent ();
-		eventAnimEnd.time = clipLengths;
+		eventAnimEnd.time = animLength;
 		eventAnimEnd.stringParameter = eventMessage;
 		eventAnimEnd.functionName = "OnClick";
 		_animationClip.AddEvent (eventAnimEnd);

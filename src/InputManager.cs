@@ -71,9 +71,7 @@ public class InputManager : MonoBehaviour {
             // against the cat.
             if (Input.GetMouseButtonDown(0))
             {
-                float touchPos = GameplayManager.Instance.GetPlayerX();
-
-                lastPos = new Vector2(touchPos, 0);
+                lastPos = new Vector2(GameplayManager.Instance.GetPlayerX(), 0);
             }
             if (Input.GetMouseButton(0))
             {

@@ -7,12 +7,11 @@ public class PoolManager
 
     public static ObjectPool GetPool(GameObject obj)
     {
-        GameObject key = obj;
-        if (!pools.ContainsKey(key))
+        if (!pools.ContainsKey(obj))
         {
             ObjectPool pool = new ObjectPool(20, obj);
-            pools.Add(key, pool);
+            pools.Add(obj, pool);
         }
-        return pools[key];
+        return pools[obj];
     }
 }
