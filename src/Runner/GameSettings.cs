@@ -278,13 +278,13 @@ namespace Runner
 			set {bestScore = value;}
 		}
 		/// <summary>
-		/// Clamped to 14 on set; loading from file writes the field directly and bypasses the
-		/// clamp.
+		/// Clamped to MissionManager.maxlevel on set; loading from file writes the field directly
+		/// and bypasses the clamp.
 		/// </summary>
 		public long PlayerLevel
 		{
 			get{return playerLevel;}
-			set{playerLevel = Mathf.Min((int)value, 14); }
+			set{playerLevel = Mathf.Min((int)value, (int)MissionManager.maxlevel); }
 		}
 
 		// data
