@@ -95,9 +95,9 @@ public class BackgroundController : MonoBehaviour {
 
         // The light hue is kept at least minHueDiff from the bottom hue. The distance does not
         // wrap, so 250 and 5 count as 245 apart.
-        float hueDiff = Random.Range(0f, 255f);
-        while (Mathf.Abs(bottomHue - hueDiff) < this.minHueDiff) hueDiff = Random.Range(0f, 255f);
-        Color light = Color.HSVToRGB(hueDiff/255f, Random.Range(minSaturationPl, maxSaturationPl)/255f, Random.Range(minValuePl, maxValuePl)/255f);
+        float lightHue = Random.Range(0f, 255f);
+        while (Mathf.Abs(bottomHue - lightHue) < this.minHueDiff) lightHue = Random.Range(0f, 255f);
+        Color light = Color.HSVToRGB(lightHue/255f, Random.Range(minSaturationPl, maxSaturationPl)/255f, Random.Range(minValuePl, maxValuePl)/255f);
 
         // Top and Bottom colors
         MaterialPropertyBlock props = new MaterialPropertyBlock();
@@ -125,7 +125,7 @@ public class BackgroundController : MonoBehaviour {
         particles[pos].GetComponent<ParticleSystem>().GetComponent<ParticleSystemRenderer>().SetPropertyBlock(particlesProps);
 
         // Glow Color
-        Color glowColor = Color.HSVToRGB(hueDiff / 255f, Random.Range(minGlowSaturation, maxGlowSaturation) / 255f, glowValue / 255f);
+        Color glowColor = Color.HSVToRGB(lightHue / 255f, Random.Range(minGlowSaturation, maxGlowSaturation) / 255f, glowValue / 255f);
         glowColor.a = glowAlpha / 255f;
 
         Renderer glowRenderer = GameObject.Find("planet_glow").GetComponent<Renderer>();
